@@ -30,7 +30,7 @@ public class BlockFinderModule : IModule
         }).ParseArguments<BlockFinderOptions, DummyOptions>(args);
 
         return await result.MapResult(
-                    opts => Task.Run(async () =>
+                    (BlockFinderOptions opts) => Task.Run(async () =>
                     {
                         await new BlockFinder(Factory, opts).RunAsync();
                         return 0;

@@ -33,7 +33,7 @@ public class ImageModule : IModule
         }).ParseArguments<ImageRendererOptions, DummyOptions>(args);
 
         return await result.MapResult(
-                    opts => Task.Run(async () =>
+                    (ImageRendererOptions opts) => Task.Run(async () =>
                     {
                         await new ImageRenderer(Factory, opts).RunAsync();
                         return 0;
