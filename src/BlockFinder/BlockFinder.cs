@@ -40,6 +40,8 @@ public class BlockFinder
             DimensionId = Level.Dimensions.Parse(Options.DimensionId),
             IgnoreErrors = Options.IgnoreErrors,
             BlockExpression = Options.BlockExpression,
+            TopY = Options.TopY,
+            BottomY = Options.BottomY,
         };
 
         var areaRect = BlockRect.Empty;

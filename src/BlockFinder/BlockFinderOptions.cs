@@ -17,9 +17,6 @@ public class BlockFinderOptions : CommonOptions
     [Option("block", Required = true, HelpText = "Block matching expression")]
     public string BlockExpression { get; set; }
 
-    /// <summary>
-    /// Top and bottom Y are not passed on to the export options by BlockFinder.
-    /// </summary>
     [Option("topY", Required = false, HelpText = "Highest Y coordinate to process")]
     public int? TopY { get; set; }
 
