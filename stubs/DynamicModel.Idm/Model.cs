@@ -98,7 +98,7 @@ public class Factory : IFactory
 /// <summary>
 /// The run-time implementation of an entity interface: property values kept by name.
 /// </summary>
-public class EntityProxy : DispatchProxy
+internal class EntityProxy : DispatchProxy
 {
     private readonly Dictionary<string, object?> _values = new();
 
