@@ -114,7 +114,7 @@ public class Program
                         outputTemplate: "[{Timestamp:HH:mm:ss} {Level:u3}] ({SourceContext:l}) {Message:lj}{NewLine}{Exception}",
                         theme: isWin7
                             ? Serilog.Sinks.SystemConsole.Themes.SystemConsoleTheme.Colored
-                            : (Serilog.Sinks.SystemConsole.Themes.ConsoleTheme)Serilog.Sinks.SystemConsole.Themes.AnsiConsoleTheme.Code);
+                            : Serilog.Sinks.SystemConsole.Themes.AnsiConsoleTheme.Code);
                 }
 
 
