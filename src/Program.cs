@@ -55,14 +55,12 @@ public class Program
 
             var factory = FactoryFactory.CreateFactory();
 
-            int result = await new ModuleManager()
+            return await new ModuleManager()
                 .WithModule(new ImageModule(factory))
                 .WithModule(new WebModule(factory))
                 .WithModule(new BlockFinderModule(factory))
                 .RunAsync(args)
                 .ConfigureAwait(false);
-
-            return result;
         }
         finally
         {
