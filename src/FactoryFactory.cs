@@ -46,11 +46,11 @@ public static class FactoryFactory
         ModelDefinition modelDefinition = new ModelDefinition();
         modelDefinitionBuilder.Build(modelDefinition);
 
-        var modelimplementation = new ModelImplementation();
-        var modelimplementer = new ModelImplementer(modelDefinition, modelimplementation, modelImplementerOptions);
+        var modelImplementation = new ModelImplementation();
+        var modelImplementer = new ModelImplementer(modelDefinition, modelImplementation, modelImplementerOptions);
         // The implementation has to be filled in before the factory is built over it.
-        modelimplementer.UpdateImplementation();
+        modelImplementer.UpdateImplementation();
 
-        return new Factory(modelimplementation);
+        return new Factory(modelImplementation);
     }
 }
