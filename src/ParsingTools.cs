@@ -62,11 +62,11 @@ public static class ParsingTools
             return false;
         }
 
-        const int CONST_storeOrdinalsIndex = 1;
-        const int CONST_storeCoordXIndex = 2;
-        const int CONST_storeCoordZIndex = 3;
-        const int CONST_storeWidthIndex = 4;
-        const int CONST_storeHeightIndex = 5;
+        const int TypeIndex = 1;
+        const int XIndex = 2;
+        const int ZIndex = 3;
+        const int WidthIndex = 4;
+        const int HeightIndex = 5;
 
         // Values are optional-sign decimal integers with whitespace allowed around them. The
         // prefix letter must be lowercase, because the regex is case-sensitive.
@@ -82,7 +82,7 @@ public static class ParsingTools
         }
 
         // The regex allows only b, c or r here, so the throwing arm is never reached.
-        type = match.Groups[CONST_storeOrdinalsIndex].Value[0] switch
+        type = match.Groups[TypeIndex].Value[0] switch
         {
             'b' => CoordinateType.Block,
             'c' => CoordinateType.Chunk,
@@ -93,10 +93,10 @@ public static class ParsingTools
         // int.Parse throws OverflowException for digit strings beyond the int range; the regex
         // does not limit length.
         rect = new IntRect(
-            int.Parse(match.Groups[CONST_storeCoordXIndex].Value),
-            int.Parse(match.Groups[CONST_storeCoordZIndex].Value),
-            int.Parse(match.Groups[CONST_storeWidthIndex].Value),
-            int.Parse(match.Groups[CONST_storeHeightIndex].Value));
+            int.Parse(match.Groups[XIndex].Value),
+            int.Parse(match.Groups[ZIndex].Value),
+            int.Parse(match.Groups[WidthIndex].Value),
+            int.Parse(match.Groups[HeightIndex].Value));
 
         return true;
     }
@@ -114,11 +114,11 @@ public static class ParsingTools
             return false;
         }
 
-        const int CONST_storeOrdinalsIndex = 1;
-        const int CONST_storeLeftIndex = 2;
-        const int CONST_storeTopIndex = 3;
-        const int CONST_storeRightIndex = 4;
-        const int CONST_storeBottomIndex = 5;
+        const int TypeIndex = 1;
+        const int LeftIndex = 2;
+        const int TopIndex = 3;
+        const int RightIndex = 4;
+        const int BottomIndex = 5;
 
         var ltrbRegex =
             new Regex(
@@ -131,7 +131,7 @@ public static class ParsingTools
             return false;
         }
 
-        type = match.Groups[CONST_storeOrdinalsIndex].Value[0] switch
+        type = match.Groups[TypeIndex].Value[0] switch
         {
             'b' => CoordinateType.Block,
             'c' => CoordinateType.Chunk,
@@ -142,10 +142,10 @@ public static class ParsingTools
         // Right and bottom are inclusive, so 1 is added to each. For example, b((0,0),(15,15))
         // becomes a 16x16 rect starting at 0,0.
         rect = IntRect.FromLtrb(
-            int.Parse(match.Groups[CONST_storeLeftIndex].Value),
-            int.Parse(match.Groups[CONST_storeTopIndex].Value),
-            int.Parse(match.Groups[CONST_storeRightIndex].Value) + 1, // R and B parameters are inclusive  
-            int.Parse(match.Groups[CONST_storeBottomIndex].Value) + 1);
+            int.Parse(match.Groups[LeftIndex].Value),
+            int.Parse(match.Groups[TopIndex].Value),
+            int.Parse(match.Groups[RightIndex].Value) + 1, // R and B parameters are inclusive  
+            int.Parse(match.Groups[BottomIndex].Value) + 1);
 
         return true;
     }
