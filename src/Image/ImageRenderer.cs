@@ -69,9 +69,9 @@ public class ImageRenderer
 
         // Without a settings file the empty settings from the factory are the base for the
         // overrides below.
-        var model = string.IsNullOrEmpty(Options.SettingsFile) ? WorkspaceMap.GetEmptySettings(Factory) : LoadMapSettings();
+        var settings = string.IsNullOrEmpty(Options.SettingsFile) ? WorkspaceMap.GetEmptySettings(Factory) : LoadMapSettings();
 
-        var slicerSettings = model.SlicerSettings;
+        var slicerSettings = settings.SlicerSettings;
         slicerSettings.UseUndergroundXRay = Options.UseUndergroundXRay ?? slicerSettings.UseUndergroundXRay;
         slicerSettings.TopY = Options.TopY ?? slicerSettings.TopY;
         slicerSettings.BottomY = Options.BottomY ?? slicerSettings.BottomY;
@@ -80,14 +80,14 @@ public class ImageRenderer
         slicerSettings.UseTopY = Options.TopY != null || slicerSettings.UseTopY;
         slicerSettings.UseBottomY = Options.BottomY != null || slicerSettings.UseBottomY;
 
-        var rendererSettings = model.RendererSettings;
+        var rendererSettings = settings.RendererSettings;
         rendererSettings.NightMode = Options.UseNightMode ?? rendererSettings.NightMode;
         rendererSettings.ShadowMode = Options.ShadowMode ?? rendererSettings.ShadowMode;
         // Shadows follow whether a shadow mode is set once the override is applied.
         rendererSettings.Shadows = rendererSettings.ShadowMode != null;
         rendererSettings.UseBlockModels = Options.UseBlockRender ?? rendererSettings.UseBlockModels;
 
-        await new ImageMapExport(config, Factory, model, Logger).RunAsync(CancellationToken.None);
+        await new ImageMapExport(config, Factory, settings, Logger).RunAsync(CancellationToken.None);
     }
 
     /// <summary>
